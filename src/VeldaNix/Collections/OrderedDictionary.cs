@@ -314,6 +314,20 @@ namespace VeldaNix.Collections
 		}
 
 		/// <summary>
+		/// 指定した値がディクショナリ内に存在するかどうかを示す値を返します。
+		/// </summary>
+		/// <param name="value">検出する値。</param>
+		/// <returns>指定した値がディクショナリ内に存在する場合は System.True。存在しない場合は System.False。</returns>
+		public bool ContainsValue(TValue value)
+		{
+			var comparer = EqualityComparer<TValue>.Default;
+			foreach (var item in _list)
+				if (comparer.Equals(item.Value, value))
+					return true;
+			return false;
+		}
+
+		/// <summary>
 		/// 格納されている順に System.Collections.Generic.KeyValuePair&lt;TKey,TValue&gt; を反復処理する列挙子を返します。
 		/// </summary>
 		/// <returns>格納されている順に System.Collections.Generic.KeyValuePair&lt;TKey,TValue&gt; を反復処理する列挙子。</returns>
@@ -461,6 +475,22 @@ namespace VeldaNix.Collections
 			// show in the array.
 			for (int i = 0; i < count; i++)
 				array[index++] = new KeyValuePair<TKey, TValue>(_list[i].Key, _list[i].Value);
+		}
+
+		private void CopyTo(object[] array, int index)
+		{
+			CopyToArrayCheck(array, index);
+
+			int count = _list.Count;
+			try
+			{
+				for (int i = 0; i < count; i++)
+					array[index++] = new KeyValuePair<TKey, TValue>(_list[i].Key, _list[i].Value);
+			}
+			catch (ArrayTypeMismatchException)
+			{
+				ThrowHelper.ArgumentInvalidTypeException(0);
+			}
 		}
 
 		/// <summary>
@@ -625,6 +655,12 @@ namespace VeldaNix.Collections
 			return Remove(item.Key);
 		}
 
+		bool ICollection<KeyValuePair<TKey, TValue>>.Contains(KeyValuePair<TKey, TValue> item)
+		{
+			var p = _tree.Find(item.Key);
+			return p != null && EqualityComparer<TValue>.Default.Equals(p.Value, item.Value);
+		}
+
 		void ICollection<KeyValuePair<TKey, TValue>>.CopyTo(KeyValuePair<TKey, TValue>[] array, int index)
 		{
 			CopyToArrayCheck(array, index);
@@ -632,6 +668,26 @@ namespace VeldaNix.Collections
 			int count = _list.Count;
 			for (int i = 0; i < count; i++)
 				array[index++] = new KeyValuePair<TKey, TValue>(_list[i].Key, _list[i].Value);
+		}
+
+		#endregion
+
+		#region ICollection メンバ
+
+		bool ICollection.IsSynchronized { get { return false; } }
+
+		object ICollection.SyncRoot { get { return ((ICollection)_list).SyncRoot; } }
+
+		void ICollection.CopyTo(Array array, int index)
+		{
+			CopyToArrayCheck(array, index);
+
+			if (array is KeyValuePair<TKey, TValue>[])
+				CopyTo((KeyValuePair<TKey, TValue>[])array, index);
+			else if (array is object[])
+				CopyTo((object[])array, index);
+			else
+				ThrowHelper.ArgumentInvalidTypeException(0);
 		}
 
 		#endregion
@@ -895,9 +951,7 @@ namespace VeldaNix.Collections
 			{
 				get
 				{
-					// This check lets index equal Count, which is then rejected by the list's own
-					// range check with its own exception.
-					if (index > _dictionary.Count || index < 0)
+					if (index >= _dictionary.Count || index < 0)
 						ThrowHelper.ArgumentOutOfRangeException(0);
 					return _dictionary._list[index].Key;
 				}
