@@ -221,7 +221,8 @@ namespace VeldaNix.Collections
 			{
 				var parent = node.Parent;
 				var grand = parent.Parent; // 親が赤なので根ではない。
-				var uncle = parent == grand.Left ? grand.Right : grand.Left;
+				bool left = parent == grand.Left;
+				var uncle = left ? grand.Right : grand.Left;
 				if (IsRed(uncle))
 				{
 					parent.IsRed = false;
@@ -231,24 +232,13 @@ namespace VeldaNix.Collections
 					continue;
 				}
 
-				if (parent == grand.Left)
+				// 内側の孫なら、先に親で回して外側に揃える。
+				if (node == (left ? parent.Right : parent.Left))
 				{
-					if (node == parent.Right)
-					{
-						RotateLeft(parent);
-						parent = node;
-					}
-					RotateRight(grand);
+					Rotate(parent, left);
+					parent = node;
 				}
-				else
-				{
-					if (node == parent.Left)
-					{
-						RotateRight(parent);
-						parent = node;
-					}
-					RotateLeft(grand);
-				}
+				Rotate(grand, !left);
 				parent.IsRed = false;
 				grand.IsRed = true;
 				break;
