@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
 using System.Text;
@@ -185,6 +188,7 @@ namespace VeldaNix
             using (MemoryStream ms = DecompressBinary(source))
             {
                 BinaryFormatter fmt = new BinaryFormatter();
+                fmt.Binder = new TypeBinder(type);
                 return fmt.Deserialize(ms);
             }
         }
@@ -221,6 +225,43 @@ namespace VeldaNix
                 ms2.Seek(0, SeekOrigin.Begin);
             }
             return ms2;
+        }
+        #endregion
+        #region [private sealed class TypeBinder]
+        /// <summary>
+        /// 指定した型とその型引数のアセンブリ、および基本ライブラリにある型だけを読み込むバインダーです。
+        /// </summary>
+        private sealed class TypeBinder : SerializationBinder
+        {
+            private readonly List<Assembly> _assemblies = new List<Assembly> { typeof(object).Assembly }; // 読み込みを許すアセンブリ。
+
+            public TypeBinder(Type type)
+            {
+                foreach (Type t in Flatten(type)) _assemblies.Add(t.Assembly);
+            }
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, true);
+                foreach (Type t in Flatten(type))
+                {
+                    if (!_assemblies.Contains(t.Assembly)) throw new SerializationException(type.FullName);
+                }
+                return type;
+            }
+
+            /// <summary>
+            /// 型と、その要素型・型引数をすべて列挙します。
+            /// </summary>
+            private static IEnumerable<Type> Flatten(Type type)
+            {
+                while (type.HasElementType) type = type.GetElementType();
+                yield return type;
+                foreach (Type arg in type.GetGenericArguments())
+                {
+                    foreach (Type t in Flatten(arg)) yield return t;
+                }
+            }
         }
         #endregion
     }

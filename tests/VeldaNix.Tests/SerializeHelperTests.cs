@@ -1,4 +1,5 @@
 using System.IO;
+using System.Runtime.Serialization;
 using VeldaNix.Collections;
 using Xunit;
 
@@ -59,6 +60,9 @@ namespace VeldaNix.Tests
 			var copy = (OrderedDictionary<int, string>)SerializeHelper.BinaryDeserialize(SerializeHelper.BinarySerialize(Numbers()), typeof(OrderedDictionary<int, string>));
 			Assert.Equal(Numbers(), copy);
 			Assert.Equal(new[] { "one", "two" }, copy.KeyOrderedValues);
+
+			var other = SerializeHelper.BinarySerialize(new System.Collections.Generic.LinkedList<int>(new[] { 1 }));
+			Assert.Throws<SerializationException>(() => SerializeHelper.BinaryDeserialize(other, typeof(OrderedDictionary<int, string>)));
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using VeldaNix.Exceptions;
 using Xunit;
 
@@ -7,6 +8,7 @@ namespace VeldaNix.Tests
 {
 	public class ThrowHelperTests
 	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static void Caller(string array, int index, Action<int> thrower)
 		{
 			thrower(1);

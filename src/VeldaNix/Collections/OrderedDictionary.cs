@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Runtime.CompilerServices;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Xml.Schema;
@@ -76,6 +77,7 @@ namespace VeldaNix.Collections
 		/// </summary>
 		/// <param name="capacity">OrderedDictionaryが初期状態で格納することができる項目の数。</param>
 		/// <param name="comparer">名前の比較をする場合の System.Collections.Generic.IComparer&lt;T&gt; 実装。</param>
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public OrderedDictionary(int capacity, IComparer<TKey> comparer)
 		{
 			// A negative capacity is rejected before anything is allocated, so no partial instance
@@ -124,6 +126,7 @@ namespace VeldaNix.Collections
 		/// <returns>指定したインデックス内にある値。</returns>
 		public TValue this[int index]
 		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				// Upper bound is exclusive: with Count 3, valid indexes are 0 to 2.
@@ -132,6 +135,7 @@ namespace VeldaNix.Collections
 
 				return _list[index].Value;
 			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				if (index >= Count || index < 0)
@@ -241,6 +245,7 @@ namespace VeldaNix.Collections
 		/// Inserts a new entry at a given insertion position. Index may equal Count, which appends;
 		/// with Count 3, valid indexes are 0 to 3.
 		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Insert(int index, TKey key, TValue value)
 		{
 			if (index > Count || index < 0)
@@ -280,6 +285,7 @@ namespace VeldaNix.Collections
 		/// </summary>
 		/// <param name="index">削除するインデックス。</param>
 		/// <exception cref="System.ArgumentOutOfRangeException">index が OrderedDictionary の妥当な索引でない場合。</exception>
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void RemoveAt(int index)
 		{
 			if (index >= Count || index < 0)
@@ -432,6 +438,7 @@ namespace VeldaNix.Collections
 		/// 指定したキーのインデックスを返します。指定したキーが存在しない場合には-1を返します。
 		/// </summary>
 		/// <exception cref="System.ArgumentNullException">keyがnull参照の場合</exception>
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		private int IndexOfKey(TKey key)
 		{
 			// Checked here because a null key would otherwise go to the comparer; the thrown
@@ -477,6 +484,7 @@ namespace VeldaNix.Collections
 				array[index++] = new KeyValuePair<TKey, TValue>(_list[i].Key, _list[i].Value);
 		}
 
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void CopyTo(object[] array, int index)
 		{
 			CopyToArrayCheck(array, index);
@@ -497,6 +505,7 @@ namespace VeldaNix.Collections
 		/// Shared argument check for all CopyTo paths. Example: array length 5, index 3 and 3
 		/// entries fails with ArgumentSmallOfSizeException since 5 - 3 &lt; 3.
 		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void CopyToArrayCheck(Array array, int index)
 		{
 			if (array == null) ThrowHelper.ArgumentNullException(0);
@@ -678,6 +687,7 @@ namespace VeldaNix.Collections
 
 		object ICollection.SyncRoot { get { return ((ICollection)_list).SyncRoot; } }
 
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		void ICollection.CopyTo(Array array, int index)
 		{
 			CopyToArrayCheck(array, index);
@@ -949,6 +959,7 @@ namespace VeldaNix.Collections
 			/// </summary>
 			public TKey this[int index]
 			{
+				[MethodImpl(MethodImplOptions.NoInlining)]
 				get
 				{
 					if (index >= _dictionary.Count || index < 0)
@@ -975,6 +986,7 @@ namespace VeldaNix.Collections
 					array[index++] = list[i].Key;
 			}
 
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			private void CopyTo(object[] array, int index)
 			{
 				_dictionary.CopyToArrayCheck(array, index);
@@ -1051,6 +1063,7 @@ namespace VeldaNix.Collections
 			/// <exception cref="System.ArgumentOutOfRangeException">オフセットがコピー先の配列の範囲外。</exception>
 			/// <exception cref="VeldaNix.Exceptions.ArgumentSmallOfSizeException">OrderedDiectionaryがコピー先の配列に収まりきらない。</exception>
 			/// <exception cref="VeldaNix.Exceptions.ArgumentInvalidTypeException">src が割り当て可能な要素の型に種類ではなく、コピー先配列の型が正しくない。</exception>
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			void ICollection.CopyTo(Array array, int index)
 			{
 				_dictionary.CopyToArrayCheck(array, index);
@@ -1236,6 +1249,7 @@ namespace VeldaNix.Collections
 					array[index++] = list[i].Value;
 			}
 
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			private void CopyTo(object[] array, int index)
 			{
 				_dictionary.CopyToArrayCheck(array, index);
@@ -1307,6 +1321,7 @@ namespace VeldaNix.Collections
 			/// <exception cref="System.ArgumentOutOfRangeException">オフセットがコピー先の配列の範囲外。</exception>
 			/// <exception cref="VeldaNix.Exceptions.ArgumentSmallOfSizeException">OrderedDiectionaryがコピー先の配列に収まりきらない。</exception>
 			/// <exception cref="VeldaNix.Exceptions.ArgumentInvalidTypeException">src が割り当て可能な要素の型に種類ではなく、コピー先配列の型が正しくない。</exception>
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			void ICollection.CopyTo(Array array, int index)
 			{
 				_dictionary.CopyToArrayCheck(array, index);

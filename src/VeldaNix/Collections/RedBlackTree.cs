@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 
 namespace VeldaNix.Collections
 {
@@ -54,6 +55,7 @@ namespace VeldaNix.Collections
 		/// <returns>追加された要素。</returns>
 		/// <exception cref="System.ArgumentNullException">keyがnull参照の場合</exception>
 		/// <exception cref="VeldaNix.Exceptions.KeyConflictException">指定した key の要素が既に存在する場合</exception>
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public IKeyValuePair<TKey, TValue> Add(TKey key, TValue value)
 		{
 			if (key == null)
@@ -177,6 +179,7 @@ namespace VeldaNix.Collections
 		/// <summary>
 		/// 指定したキーの節を返します。存在しない場合にはnullを返します。
 		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		private Node FindNode(TKey key)
 		{
 			if (key == null)
