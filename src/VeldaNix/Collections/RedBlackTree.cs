@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 
 namespace VeldaNix.Collections
 {
@@ -55,11 +54,10 @@ namespace VeldaNix.Collections
 		/// <returns>追加された要素。</returns>
 		/// <exception cref="System.ArgumentNullException">keyがnull参照の場合</exception>
 		/// <exception cref="VeldaNix.Exceptions.KeyConflictException">指定した key の要素が既に存在する場合</exception>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public IKeyValuePair<TKey, TValue> Add(TKey key, TValue value)
 		{
 			if (key == null)
-				ThrowHelper.ArgumentNullException(0);
+				ThrowHelper.ArgumentNullException("key");
 
 			Node parent = null;
 			var p = _root;
@@ -179,11 +177,10 @@ namespace VeldaNix.Collections
 		/// <summary>
 		/// 指定したキーの節を返します。存在しない場合にはnullを返します。
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private Node FindNode(TKey key)
 		{
 			if (key == null)
-				ThrowHelper.ArgumentNullException(0);
+				ThrowHelper.ArgumentNullException("key");
 
 			var p = _root;
 			while (p != null)
